@@ -182,19 +182,23 @@ namespace Rvt2Json.App
                                     // Families are matched by FamilyName, not by type name, so
                                     // every type of one family lands in one entry.
                                     TypeModel existtypeModel = exTypeModelList.Where(x => x.name == typeName).FirstOrDefault();
-                                    // An element whose family is not already listed under its
-                                    // category is not added here.
-                                    if (existtypeModel == null) continue;
+                                    List<ElemModel> elementModelList = Utils.GetElemModelList(isrvt, instancechecked, typechecked, elem);
+                                    // An element of a family already listed joins that entry; a
+                                    // new family gets an entry of its own.
+                                    if (existtypeModel != null)
+                                    {
                                         List<ElemModel> ExtElementModelList = existtypeModel.elements;
-                                        List<ElemModel> elementModelList = Utils.GetElemModelList(isrvt, instancechecked, typechecked, elem);
                                         ExtElementModelList.AddRange(elementModelList);
+                                    }
+                                    else
+                                    {
                                         exTypeModelList.Add(new TypeModel
                                         {
                                             name = typeName,
                                             elements = elementModelList
 
                                         });
-                                        CategoryModel removingmodel = (from category in cats from type in category.types where type.name == typeName select new { category, type }).Select(a => a.category).FirstOrDefault();
+                                        CategoryModel removingmodel = (from category in cats from typeModel in category.types where typeModel.name == typeName select new { category, typeModel }).Select(a => a.category).FirstOrDefault();
                                         if (removingmodel != null) cats.Remove(removingmodel);
                                         CategoryModel categoryModel = new CategoryModel
                                         {
@@ -202,6 +206,7 @@ namespace Rvt2Json.App
                                             types = exTypeModelList,
                                         };
                                         cats.Add(categoryModel);
+                                    }
                                 }
                             }
                             }
@@ -228,7 +233,7 @@ namespace Rvt2Json.App
                 };
                 // The output is written as a single UTF-8 text file, and any existing file at that
                 // path is overwritten.
-                string json = JsonConvert.SerializeObject(container);
+                string json = JsonConvert.SerializeObject(container, jsSettings);
                 File.WriteAllText(filename, json);
             }
             catch (Exception ex)
