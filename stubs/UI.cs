@@ -71,7 +71,6 @@ namespace Autodesk.Revit.UI
         public RibbonPanel CreateRibbonPanel(string tabName, string panelName)
         {
             RibbonPanel panel = new RibbonPanel { Name = panelName };
-            GetRibbonPanels(tabName);
             tabs[tabName].Add(panel);
             return panel;
         }
