@@ -52,7 +52,7 @@ namespace Rvt2Json.App
 
                     System.Windows.Forms.SaveFileDialog dialog = new System.Windows.Forms.SaveFileDialog()
                     {
-                        Filter = "Json Файл(*.json)|",
+                        Filter = "Json Файл(*.json)|*.json",
                         FilterIndex = 1,
                         RestoreDirectory = true,
                         FileName = uniqfilename + ".json",
