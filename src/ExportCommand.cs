@@ -40,12 +40,10 @@ namespace Rvt2Json.App
             {
                 // The count is only for display. It is set on the static property before the
                 // window is built so the dialog can show it.
-                int count = ElemMethods.GetAllTheElements(doc, view).Count;
-                ConfigWnd.ElemCountAll = count;
+                ConfigWnd.ElemCountAll = ElemMethods.GetAllTheElements(doc, view).Count;
                 ConfigWnd wnd = new ConfigWnd();
                 wnd.ShowDialog();
-                bool? check = wnd.DialogResult;
-                if (check == true)
+                if (wnd.DialogResult == true)
                 {
                     bool instChecked = wnd.InstanceChecked;
                     bool typeChecked = wnd.TypeChecked;
@@ -58,9 +56,8 @@ namespace Rvt2Json.App
                         FileName = uniqfilename + ".json",
                         AddExtension = true
                     };
-                    System.Windows.Forms.DialogResult dirresult = dialog.ShowDialog();
 
-                    if (dirresult == System.Windows.Forms.DialogResult.OK)
+                    if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {
                         // Elements are collected again after both dialogs, so any earlier list is
                         // not reused.
@@ -113,14 +110,13 @@ namespace Rvt2Json.App
             // The container is recreated here so a context that is started again does not carry
             // data over from a previous run.
             container = new JsonThreeModel();
-            ObjModel obj = new ObjModel()
+            // This object is temporary; Finish replaces it with one keyed to the project
+            // information.
+            container.obj = new ObjModel()
             {
                 externalId = doc.ActiveView.UniqueId,
                 name = "BIM " + doc.Title
             };
-            // This object is temporary; Finish replaces it with one keyed to the project
-            // information.
-            container.obj = obj;
             return true;
         }
 
@@ -187,8 +183,7 @@ namespace Rvt2Json.App
                                     // new family gets an entry of its own.
                                     if (existtypeModel != null)
                                     {
-                                        List<ElemModel> ExtElementModelList = existtypeModel.elements;
-                                        ExtElementModelList.AddRange(elementModelList);
+                                        existtypeModel.elements.AddRange(elementModelList);
                                     }
                                     else
                                     {
@@ -198,7 +193,7 @@ namespace Rvt2Json.App
                                             elements = elementModelList
 
                                         });
-                                        CategoryModel removingmodel = (from category in cats from typeModel in category.types where typeModel.name == typeName select new { category, typeModel }).Select(a => a.category).FirstOrDefault();
+                                        CategoryModel removingmodel = (from category in cats from typeModel in category.types where typeModel.name == typeName select category).FirstOrDefault();
                                         if (removingmodel != null) cats.Remove(removingmodel);
                                         CategoryModel categoryModel = new CategoryModel
                                         {
