@@ -94,9 +94,9 @@ namespace Rvt2Json.App
                                 // A missing group is created with this parameter as its only
                                 // entry. Otherwise the entry is added to the group's existing
                                 // dictionary.
-                                if (final.Where(property => { var t = property; return t.Key == nameParamGroup; }).FirstOrDefault().Key == null)
+                                if (final.Where(property => property.Key == nameParamGroup).FirstOrDefault().Key == null)
                                 {
-                                    string nameFT = string.IsNullOrEmpty(ft.Name) || string.IsNullOrWhiteSpace(ft.Name) ? "" : ft.Name + "-";
+                                    string nameFT = string.IsNullOrWhiteSpace(ft.Name) ? "" : ft.Name + "-";
                                     // Instance keys get no space after the prefix and type keys
                                     // do, so an instance and a type parameter with the same name
                                     // both survive. For type "600x600", instance "Width" gives
@@ -112,17 +112,17 @@ namespace Rvt2Json.App
                                 }
                                 else
                                 {
-                                    string nameFT = string.IsNullOrEmpty(ft.Name) || string.IsNullOrWhiteSpace(ft.Name) ? "" : ft.Name + "-";
+                                    string nameFT = string.IsNullOrWhiteSpace(ft.Name) ? "" : ft.Name + "-";
                                     string nameParam = p.IsInstance ? nameFT + p.Definition.Name : nameFT + " " + p.Definition.Name;
                                     string valParam = getValFamParam(p, ft);
-                                    var tt = final.Where(x => x.Key == nameParamGroup).FirstOrDefault();
-                                    if (tt.Key != null)
+                                    var group = final.Where(x => x.Key == nameParamGroup).FirstOrDefault();
+                                    if (group.Key != null)
                                     {
                                         // A duplicate name in the same group keeps the value read
                                         // first.
-                                        if (!tt.Value.ContainsKey(nameParam))
+                                        if (!group.Value.ContainsKey(nameParam))
                                         {
-                                            final.Where(x => x.Key == nameParamGroup).FirstOrDefault().Value.Add(nameParam, valParam);
+                                            group.Value.Add(nameParam, valParam);
                                         }
                                     }
                                 }
@@ -152,10 +152,9 @@ namespace Rvt2Json.App
                     if (result.FirstOrDefault(x => x.Definition.Name == et.Definition.Name) == null)
                     {
                         // A missing group is created empty here and then filled by the add below.
-                        if (listParams.Where(property => { var e = property; return e.Key == nameParamGroup; }).FirstOrDefault().Key == null)
+                        if (listParams.Where(property => property.Key == nameParamGroup).FirstOrDefault().Key == null)
                         {
                             string nameParam = et.Definition.Name ?? "";
-                            string valParam = getVal(et);
 
                             if (!dict.ContainsKey(nameParam))
                             {
@@ -166,12 +165,12 @@ namespace Rvt2Json.App
                         // A null definition name is stored under an empty key.
                         string nameTypeParam = et.Definition.Name ?? "";
                         string valTypeParam = getVal(et);
-                        var tp = listParams.Where(x => x.Key == nameParamGroup).FirstOrDefault();
-                        if (tp.Key != null)
+                        var group = listParams.Where(x => x.Key == nameParamGroup).FirstOrDefault();
+                        if (group.Key != null)
                         {
-                            if (!tp.Value.ContainsKey(nameTypeParam))
+                            if (!group.Value.ContainsKey(nameTypeParam))
                             {
-                                listParams.Where(x => x.Key == nameParamGroup).FirstOrDefault().Value.Add(nameTypeParam, valTypeParam);
+                                group.Value.Add(nameTypeParam, valTypeParam);
                             }
                         }
                     }
@@ -198,7 +197,7 @@ namespace Rvt2Json.App
 
                         // A missing group is created with this parameter as its only entry. Each
                         // group owns the dictionary it was added with.
-                        if (listParams.Where(property => { var t = property; return t.Key == nameParamGroup; }).FirstOrDefault().Key == null)
+                        if (listParams.Where(property => property.Key == nameParamGroup).FirstOrDefault().Key == null)
                         {
                             string nameParam = p.Definition.Name;
                             string valParam = getVal(p);
@@ -209,12 +208,12 @@ namespace Rvt2Json.App
                         {
                             string nameParam = p.Definition.Name;
                             string valParam = getVal(p);
-                            var tt = listParams.Where(x => x.Key == nameParamGroup).FirstOrDefault();
-                            if (tt.Key != null)
+                            var group = listParams.Where(x => x.Key == nameParamGroup).FirstOrDefault();
+                            if (group.Key != null)
                             {
-                                if (!tt.Value.ContainsKey(nameParam))
+                                if (!group.Value.ContainsKey(nameParam))
                                 {
-                                    listParams.Where(x => x.Key == nameParamGroup).FirstOrDefault().Value.Add(nameParam, valParam);
+                                    group.Value.Add(nameParam, valParam);
                                 }
                             }
                         }
@@ -258,7 +257,7 @@ namespace Rvt2Json.App
                         Element etype = elem.Document.GetElement(tid);
                         if (etype != null)
                         {
-                            ElementType et = elem.Document.GetElement(tid) as ElementType;
+                            ElementType et = etype as ElementType;
                             FTName = et.FamilyName;
                         }
                     }
