@@ -1,5 +1,4 @@
 using Autodesk.Revit.UI;
-using System.Collections.Generic;
 using Rvt2Json.App.Properties;
 using Rvt2Json.App.Methods.Images;
 
@@ -22,7 +21,7 @@ namespace Rvt2Json.App
             // if it already exists (for example, from another add-in) it is reused.
             try
             {
-                List<RibbonPanel> ribbonPanels = a.GetRibbonPanels(myTabName);
+                a.GetRibbonPanels(myTabName);
             }
             catch
             {
@@ -34,7 +33,7 @@ namespace Rvt2Json.App
             ribbonPanel.Title = myPanelName;
             // The pulldown's internal name must be unique within the panel.
             PulldownButtonData pullbtndt = new PulldownButtonData("Экспорт", "Ромашка");
-            Autodesk.Revit.UI.PulldownButton pullButton = ribbonPanel.AddItem(pullbtndt) as PulldownButton;
+            PulldownButton pullButton = ribbonPanel.AddItem(pullbtndt) as PulldownButton;
             var largeImage = ImageMethods.GetIconSource(Resources.BRU_Revit);
             
             pullButton.LargeImage = largeImage;
